@@ -9,7 +9,7 @@ namespace TorvaVel
 {
     public partial class Form3 : Form
     {
-        private static readonly string apiURL = "https://launcher.example/api/";
+        private static readonly string apiURL = Environment.GetEnvironmentVariable("LAUNCHER_API_URL") ?? "https://launcher.example/api/";
 
         private static Form3? instance = null;
         private FlowLayoutPanel flpGames;
@@ -129,7 +129,7 @@ namespace TorvaVel
                 HttpResponseMessage? response = null;
                 if (!string.IsNullOrEmpty(user))
                 {
-                    response = await client.GetAsync("https://launcher.example/api/accstatus-cuser?username="+Uri.EscapeDataString(user));
+                    response = await client.GetAsync(apiURL + "accstatus-cuser?username="+Uri.EscapeDataString(user));
                 }
                 if (response != null)
                 {
@@ -245,7 +245,7 @@ namespace TorvaVel
             return Directory.Exists(gamePath);
         }
 
-        private async Task<bool> AttemptLogin(string username, string password)
+        internal static async Task<bool> AttemptLogin(string username, string password)
         {
             using (HttpClient client = new HttpClient())
             {
@@ -299,7 +299,7 @@ namespace TorvaVel
                         response.EnsureSuccessStatusCode();
 
                         byte[] fileBytes = await response.Content.ReadAsByteArrayAsync();
-                        await File.WriteAllBytesAsync(outerZipPath, fileBytes);
+                        File.WriteAllBytes(outerZipPath, fileBytes);
                     }
 
                     // Extract game.zip to the temporary folder

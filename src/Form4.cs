@@ -1,0 +1,10 @@
+namespace TorvaVel
+{
+    public partial class Form4 : Form
+    {
+        public Form4()
+        {
+            InitializeComponent();
+        }
+    }
+}

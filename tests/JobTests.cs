@@ -1,0 +1,120 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+
+namespace TorvaVel.Tests
+{
+    // Drives the real windows against the stand-in server, with <AppData> in a temporary folder.
+    public class JobTests
+    {
+        private static readonly string appData = Path.Combine(Path.GetTempPath(), "TorvaVelTests-" + Guid.NewGuid().ToString("N"));
+        private static readonly string credentialFile = Path.Combine(appData, "TorvaVel", "Credentials.dat");
+
+        static JobTests()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            new Thread(() => LauncherApi.Program.Main(new[] { port.ToString() })) { IsBackground = true }.Start();
+            Environment.SetEnvironmentVariable("LAUNCHER_API_URL", $"http://127.0.0.1:{port}/api/");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", appData);
+        }
+
+        [Fact]
+        public void LoginSavesCredentialsAndOpensTheGamesWindowOnlyWhenRight()
+        {
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            File.Delete(credentialFile);
+            using var login = new Form1();
+            login.Show();
+            var output = Find<Label>(login, "Output");
+            var loginButton = Find<Button>(login, "Btn_login");
+
+            loginButton.PerformClick();
+            Assert.Equal("Please fill in both fields.", output.Text);
+
+            Find<TextBox>(login, "txt_Username").Text = "alice";
+            Find<TextBox>(login, "txt_Password").Text = "wrong";
+            loginButton.PerformClick();
+            Pump(() => output.Text != "Please fill in both fields.");
+            Assert.Equal("Wrong username or password.", output.Text);
+            Assert.False(File.Exists(credentialFile));
+
+            Find<TextBox>(login, "txt_Password").Text = "alice123";
+            loginButton.PerformClick();
+            Pump(() => !login.Visible);
+            Assert.Equal(("alice", "alice123"), CredentialManager.LoadCredentials());
+            Assert.Contains(Application.OpenForms.OfType<Form3>(), games => games.Visible);
+        }
+
+        [Fact]
+        public void GamesWindowGreetsTheUserAndListsEveryGame()
+        {
+            using Form3 games = OpenGames();
+            Assert.Equal("Hello, alice!", Find<Label>(games, "lbl_Welcome").Text);
+            Panel starRunner = GamePanel(games, "Star Runner");
+            Assert.Contains(starRunner.Controls.OfType<Label>(), label => label.Text == "Run between the stars and dodge the asteroids.");
+            Assert.NotNull(GamePanel(games, "Cave Quest"));
+            Assert.False(starRunner.Controls.OfType<Button>().Single(b => b.Text == "Run").Enabled);
+        }
+
+        [Fact]
+        public void DownloadInstallsTheGameAndRunStartsIt()
+        {
+            using Form3 games = OpenGames();
+            Panel caveQuest = GamePanel(games, "Cave Quest");
+            Button run = caveQuest.Controls.OfType<Button>().Single(b => b.Text == "Run");
+            string gameFolder = Path.Combine(appData, "TorvaVel", "CaveQuest", "REL_WIN");
+
+            caveQuest.Controls.OfType<Button>().Single(b => b.Text == "Download").PerformClick();
+            Pump(() => Find<Label>(games, "Output").Text != "");
+            Assert.Equal("Game installed successfully!", Find<Label>(games, "Output").Text);
+            Assert.True(Directory.Exists(gameFolder));
+            Assert.True(run.Enabled);
+
+            run.PerformClick();
+            Pump(() => File.Exists(Path.Combine(gameFolder, "launched.txt")));
+            Assert.True(File.Exists(Path.Combine(gameFolder, "launched.txt")));
+        }
+
+        [Fact]
+        public void NothingSavedGivesEmptyCredentialsAndNoUser()
+        {
+            File.Delete(credentialFile);
+            Assert.Equal(("", ""), CredentialManager.LoadCredentials());
+            Assert.Null(CredentialManager.LoadUsername());
+        }
+
+        private static Form3 OpenGames()
+        {
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            CredentialManager.SaveCredentials("alice", "alice123");
+            Form3 games = Form3.GetInstance();
+            games.Show();
+            Pump(() => games.Controls.OfType<FlowLayoutPanel>().Single().Controls.Count == 2);
+            return games;
+        }
+
+        private static Panel GamePanel(Form3 games, string title)
+        {
+            return games.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Panel>()
+                .Single(panel => panel.Controls.OfType<Label>().Any(label => label.Text == title));
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
+        }
+
+        private static void Pump(Func<bool> done)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done() && clock.Elapsed < TimeSpan.FromSeconds(20))
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+    }
+}
