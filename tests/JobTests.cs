@@ -110,6 +110,9 @@ namespace TorvaVel.Tests
         private static void Pump(Func<bool> done)
         {
             var clock = Stopwatch.StartNew();
+            // A message box that a broken job opens would block the test: close it, so that the test fails instead.
+            using var closer = new System.Windows.Forms.Timer { Interval = 1000, Enabled = true };
+            closer.Tick += (s, e) => Application.OpenForms.OfType<Form>().Where(form => form.Modal).ToList().ForEach(form => form.Close());
             while (!done() && clock.Elapsed < TimeSpan.FromSeconds(20))
             {
                 Application.DoEvents();
