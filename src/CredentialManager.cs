@@ -12,7 +12,7 @@ namespace TorvaVel
 
         public static string? LoadUsername()
         {
-            return File.Exists(CredentialFilePath) ? File.ReadAllLines(CredentialFilePath)[0] : null;
+            return File.Exists(CredentialFilePath) ? LoadCredentials().username : null;
         }
 
         public static (string username, string password) LoadCredentials()

@@ -17,6 +17,7 @@ namespace TorvaVel.Tests
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             new Thread(() => LauncherApi.Program.Main(new[] { port.ToString() })) { IsBackground = true }.Start();
+            SpinWait.SpinUntil(() => { try { new TcpClient("127.0.0.1", port).Close(); return true; } catch (SocketException) { return false; } }, 10000);
             Environment.SetEnvironmentVariable("LAUNCHER_API_URL", $"http://127.0.0.1:{port}/api/");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", appData);
         }
