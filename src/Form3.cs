@@ -70,7 +70,16 @@ namespace TorvaVel
             lbl_Welcome.Text = "Hello, " + loadedUsername + "!";
             checkAcc(loadedUsername!);
 
-            List<Game> games = await FetchGamesAsync(apiURL + "getGames");
+            List<Game> games;
+            try
+            {
+                games = await FetchGamesAsync(apiURL + "getGames");
+            }
+            catch (Exception ex) when (ex is HttpRequestException || ex is JsonException)
+            {
+                MessageBox.Show("Oops, an error occured! Please try again later.", "Launcher", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                games = new List<Game>();
+            }
 
             foreach (Game game in games)
             {
@@ -129,7 +138,14 @@ namespace TorvaVel
                 HttpResponseMessage? response = null;
                 if (!string.IsNullOrEmpty(user))
                 {
-                    response = await client.GetAsync(apiURL + "accstatus-cuser?username="+Uri.EscapeDataString(user));
+                    try
+                    {
+                        response = await client.GetAsync(apiURL + "accstatus-cuser?username="+Uri.EscapeDataString(user));
+                    }
+                    catch (HttpRequestException)
+                    {
+                        // Server unreachable: the account status stays unknown, as for any answer but 403
+                    }
                 }
                 if (response != null)
                 {
@@ -203,7 +219,7 @@ namespace TorvaVel
                 Text = "Run",
                 Size = new Size(150, 35),
                 Location = new Point(120 + btnDownloadGame.Width + 10, 100),
-                Enabled = IsGameInstalled(game.name.Replace(" ", "_")), // Enabled only when the game is installed
+                Enabled = IsGameInstalled(game.name), // Enabled only when the game is installed
                 ForeColor = Color.White,
                 FlatStyle = FlatStyle.Flat
             };
@@ -250,8 +266,15 @@ namespace TorvaVel
             using (HttpClient client = new HttpClient())
             {
                 var content = new StringContent(JsonConvert.SerializeObject(new { username, password }), Encoding.UTF8, "application/json");
-                var response = await client.PostAsync(apiURL + "login", content);
-                return response.StatusCode == HttpStatusCode.OK;
+                try
+                {
+                    var response = await client.PostAsync(apiURL + "login", content);
+                    return response.StatusCode == HttpStatusCode.OK;
+                }
+                catch (HttpRequestException)
+                {
+                    return false;
+                }
             }
         }
 
@@ -284,11 +307,6 @@ namespace TorvaVel
                     {
                         Directory.Delete(tempFolderPath, true);
                     }
-
-                    if (Directory.Exists(gameFolderPath))
-                    {
-                        Directory.Delete(gameFolderPath, true);
-                    }
                     Directory.CreateDirectory(tempFolderPath);
 
                     // Download the initial archive (game.zip)
@@ -313,14 +331,20 @@ namespace TorvaVel
                         string innerZipPath = innerArchives[0];
 
                         // Extract REL_WIN.zip to the final game folder
+                        if (Directory.Exists(gameFolderPath))
+                        {
+                            Directory.Delete(gameFolderPath, true);
+                        }
                         Directory.CreateDirectory(gameFolderPath);
                         ZipFile.ExtractToDirectory(innerZipPath, gameFolderPath);
 
                         Output.Text = "Game installed successfully!";
                         Output.ForeColor = Color.Green;
                         CenterLbl(Output);
+                        btnDownloadGame.Enabled = true;
                         btnDownloadGame.Text = "Download";
                         btnRunGame.Enabled = true;
+                        UpdateButtonBorderColor(btnRunGame);
 
                         await Task.Delay(3000);
                         Output.Text = "";

@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 
 namespace TorvaVel.Tests
 {
@@ -9,6 +10,7 @@ namespace TorvaVel.Tests
     {
         private static readonly string appData = Path.Combine(Path.GetTempPath(), "TorvaVelTests-" + Guid.NewGuid().ToString("N"));
         private static readonly string credentialFile = Path.Combine(appData, "TorvaVel", "Credentials.dat");
+        private static readonly List<string> closedBoxes = new List<string>();
 
         static JobTests()
         {
@@ -58,6 +60,15 @@ namespace TorvaVel.Tests
             Assert.Contains(starRunner.Controls.OfType<Label>(), label => label.Text == "Run between the stars and dodge the asteroids.");
             Assert.NotNull(GamePanel(games, "Cave Quest"));
             Assert.False(starRunner.Controls.OfType<Button>().Single(b => b.Text == "Run").Enabled);
+
+            Offline(() =>
+            {
+                using Form3 offline = Form3.GetInstance();
+                offline.Show();
+                Pump(() => closedBoxes.Count > 0);
+                Assert.Equal(new[] { "Launcher" }, closedBoxes);
+                Assert.Empty(offline.Controls.OfType<FlowLayoutPanel>().Single().Controls);
+            });
         }
 
         [Fact]
@@ -66,9 +77,18 @@ namespace TorvaVel.Tests
             using Form3 games = OpenGames();
             Panel caveQuest = GamePanel(games, "Cave Quest");
             Button run = caveQuest.Controls.OfType<Button>().Single(b => b.Text == "Run");
-            string gameFolder = Path.Combine(appData, "TorvaVel", "CaveQuest", "REL_WIN");
+            string gameFolder = Path.Combine(appData, "TorvaVel", "Cave Quest", "REL_WIN");
+            Button download = caveQuest.Controls.OfType<Button>().Single(b => b.Text == "Download");
 
-            caveQuest.Controls.OfType<Button>().Single(b => b.Text == "Download").PerformClick();
+            Offline(() =>
+            {
+                download.PerformClick();
+                Pump(() => closedBoxes.Count > 0);
+                Assert.Equal(new[] { "Launcher" }, closedBoxes);
+                Assert.False(Directory.Exists(gameFolder));
+            });
+
+            download.PerformClick();
             Pump(() => Find<Label>(games, "Output").Text != "");
             Assert.Equal("Game installed successfully!", Find<Label>(games, "Output").Text);
             Assert.True(Directory.Exists(gameFolder));
@@ -77,6 +97,9 @@ namespace TorvaVel.Tests
             run.PerformClick();
             Pump(() => File.Exists(Path.Combine(gameFolder, "launched.txt")));
             Assert.True(File.Exists(Path.Combine(gameFolder, "launched.txt")));
+
+            using Form3 reopened = OpenGames();
+            Assert.True(GamePanel(reopened, "Cave Quest").Controls.OfType<Button>().Single(b => b.Text == "Run").Enabled);
         }
 
         [Fact]
@@ -85,6 +108,23 @@ namespace TorvaVel.Tests
             File.Delete(credentialFile);
             Assert.Equal(("", ""), CredentialManager.LoadCredentials());
             Assert.Null(CredentialManager.LoadUsername());
+        }
+
+        // Points the launcher at a port where nothing listens, as when the network is unavailable.
+        private static void Offline(Action job)
+        {
+            FieldInfo apiURL = typeof(Form3).GetField("apiURL", BindingFlags.NonPublic | BindingFlags.Static)!;
+            object online = apiURL.GetValue(null)!;
+            apiURL.SetValue(null, "http://127.0.0.1:1/api/");
+            closedBoxes.Clear();
+            try
+            {
+                job();
+            }
+            finally
+            {
+                apiURL.SetValue(null, online);
+            }
         }
 
         private static Form3 OpenGames()
@@ -113,7 +153,7 @@ namespace TorvaVel.Tests
             var clock = Stopwatch.StartNew();
             // A message box that a broken job opens would block the test: close it, so that the test fails instead.
             using var closer = new System.Windows.Forms.Timer { Interval = 1000, Enabled = true };
-            closer.Tick += (s, e) => Application.OpenForms.OfType<Form>().Where(form => form.Modal).ToList().ForEach(form => form.Close());
+            closer.Tick += (s, e) => Application.OpenForms.OfType<Form>().Where(form => form.Modal).ToList().ForEach(form => { closedBoxes.Add(form.Text); form.Close(); });
             while (!done() && clock.Elapsed < TimeSpan.FromSeconds(20))
             {
                 Application.DoEvents();

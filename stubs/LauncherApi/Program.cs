@@ -40,7 +40,7 @@ namespace LauncherApi
         {
             HttpListenerRequest request = context.Request;
             HttpListenerResponse response = context.Response;
-            string path = request.Url.AbsolutePath;
+            string path = Uri.UnescapeDataString(request.Url.AbsolutePath);
             Console.WriteLine(request.HttpMethod + " " + request.Url.PathAndQuery);
             JToken? game = data["games"]!.FirstOrDefault(g => path.EndsWith("/" + g["name"] + ".png") || path.EndsWith("/" + g["name"] + ".zip"));
             byte[] body = new byte[0];
